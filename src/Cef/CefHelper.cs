@@ -1,5 +1,4 @@
 using CefSharp;
-using CefSharp.SchemeHandler;
 using CefSharp.Wpf;
 using Microsoft.Win32;
 using Shared.Helpers;
