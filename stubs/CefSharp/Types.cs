@@ -32,13 +32,13 @@ namespace CefSharp
         public bool   PersistUserPreferences { get; set; }
     }
 
+    /// <summary>
+    /// The stand-in keeps no cache, so the settings are not used.
+    /// </summary>
     public class RequestContext
     {
-        public RequestContextSettings Settings { get; }
-
         public RequestContext(RequestContextSettings settings)
         {
-            Settings = settings;
         }
     }
 

@@ -34,13 +34,14 @@ namespace Galaxy.Api
 
     public class InitParams
     {
-        public string ClientID     { get; }
-        public string ClientSecret { get; }
+        public string ClientID { get; }
 
+        /// <summary>
+        /// No server checks the secret here, so only the client ID is kept.
+        /// </summary>
         public InitParams(string clientID, string clientSecret)
         {
-            ClientID     = clientID;
-            ClientSecret = clientSecret;
+            ClientID = clientID;
         }
     }
 
