@@ -26,12 +26,19 @@ namespace MelbeVik.Tests
             return null;
         }
 
+        /// <summary>
+        /// The token carries the SDK's binary ticket whole, in Base64.
+        /// </summary>
         private static void SignInAndAssertToken()
         {
             String previous = CommunityFactory.Community.GetSessionToken();
 
             Assert.True(CommunityFactory.Community.PreGraphicsInit());
-            Assert.NotNull(WaitForNewToken(previous));
+            String token = WaitForNewToken(previous);
+            byte[] ticket = new byte[1024];
+            uint size = 0;
+            GalaxyInstance.User().GetEncryptedAppTicket(ticket, 1024, ref size);
+            Assert.Equal(Convert.ToBase64String(ticket, 0, (int)size), token);
         }
 
         [Fact]
@@ -78,7 +85,8 @@ namespace MelbeVik.Tests
         [Fact]
         public void FailedInitAnswersFalse()
         {
-            GalaxyInstance.FailNextInit();
+            // Braces in the SDK's message are logged as text.
+            GalaxyInstance.FailNextInit("refused {code: 3}");
 
             Assert.False(CommunityFactory.Community.PreGraphicsInit());
         }

@@ -163,9 +163,10 @@ namespace MelbeVik.Helpers
                 if (gameProcess) 
                 {
                     m_Processes.Add(process);
-                    // Exited is raised only when this is true.
-                    process.EnableRaisingEvents = true;
+                    // Exited is raised only when this is true; the handler is attached first so an
+                    // early exit is not missed.
                     process.Exited += GameOnExited;
+                    process.EnableRaisingEvents = true;
                 }
                 return process;
             }

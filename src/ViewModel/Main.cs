@@ -38,7 +38,7 @@ namespace MelbeVik.ViewModel
             {
                 Version gameVersion = typeof(Main).Assembly.GetName().Version;
 
-                return $"{gameVersion.Major}.{gameVersion.Minor}.{gameVersion.Build}{gameVersion.Revision}";
+                return $"{gameVersion.Major}.{gameVersion.Minor}.{gameVersion.Build}.{gameVersion.Revision}";
             }
         }
 

@@ -2,6 +2,7 @@
 // a local user at once; callbacks reach listeners only inside ProcessData, as the SDK's do.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace Galaxy.Api
@@ -63,15 +64,15 @@ namespace Galaxy.Api
         private static readonly Session      s_Session = new Session();
         private static InitParams            s_InitParams;
         private static Error                 s_PendingError;
-        private static bool                  s_FailNextInit;
+        private static string                s_FailNextInit;
         private static IAuthListener.FailureReason? s_FailNextSignIn;
 
         /// <summary>
-        /// Test hook: the next Init throws.
+        /// Test hook: the next Init throws with this message.
         /// </summary>
-        public static void FailNextInit()
+        public static void FailNextInit(string message)
         {
-            lock (s_Lock) { s_FailNextInit = true; }
+            lock (s_Lock) { s_FailNextInit = message; }
         }
 
         /// <summary>
@@ -86,10 +87,10 @@ namespace Galaxy.Api
         {
             lock (s_Lock)
             {
-                if (s_FailNextInit)
+                if (s_FailNextInit is string message)
                 {
-                    s_FailNextInit = false;
-                    throw new Error("initialization refused");
+                    s_FailNextInit = null;
+                    throw new Error(message);
                 }
 
                 s_InitParams = initParams;
@@ -241,7 +242,8 @@ namespace Galaxy.Api
             }
 
             /// <summary>
-            /// The ticket carries the client ID, the user's session and the given data, in Base64.
+            /// The ticket is raw bytes, as the SDK's encrypted one is: the user's session, the client
+            /// ID and the given data.
             /// </summary>
             public void RequestEncryptedAppTicket(byte[] data, uint dataSize, IEncryptedAppTicketListener listener)
             {
@@ -253,8 +255,9 @@ namespace Galaxy.Api
                         return;
                     }
 
-                    string text = $"{s_InitParams.ClientID}:{m_UserSession}:{Convert.ToBase64String(data ?? Array.Empty<byte>(), 0, (int)dataSize)}";
-                    byte[] ticket = Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(text)));
+                    byte[] ticket = Guid.ParseExact(m_UserSession, "N").ToByteArray()
+                        .Concat(Encoding.UTF8.GetBytes(s_InitParams.ClientID))
+                        .Concat((data ?? Array.Empty<byte>()).Take((int)dataSize)).ToArray();
 
                     m_Callbacks.Enqueue(() =>
                     {

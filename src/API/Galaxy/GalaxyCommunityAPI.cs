@@ -92,8 +92,8 @@ namespace MelbeVik.API.Galaxy
             // logger during teardown.
             m_GalaxyInit = false;
 
-            // Dispose timer
-            m_CallbackTimer?.Dispose();
+            // Dispose timer, waiting for a running callback
+            m_CallbackTimer?.DisposeAsync().AsTask().Wait();
             m_CallbackTimer = null;
 
             Log(eLogLevel.INFO, "Galaxy cleaning registrar");
@@ -186,10 +186,10 @@ namespace MelbeVik.API.Galaxy
 
             if (encryptedAppTicketSize > 0)
             {
-                // Trimmed before decoding so unused buffer bytes stay out of the token, e.g. a
-                // 300-byte ticket gives a 300-byte array.
+                // Trimmed before encoding so unused buffer bytes stay out of the token, e.g. a
+                // 300-byte ticket gives a 300-byte array. The ticket is binary, so it goes as Base64.
                 Array.Resize(ref encryptedAppTicketBytes, (int)encryptedAppTicketSize);
-                m_EncryptedAppTicket = Encoding.UTF8.GetString(encryptedAppTicketBytes);
+                m_EncryptedAppTicket = Convert.ToBase64String(encryptedAppTicketBytes);
             }
             else
             {
@@ -270,7 +270,7 @@ namespace MelbeVik.API.Galaxy
             IError galaxyErr = GalaxyInstance.GetError();
             if (galaxyErr != null)
             {
-                OnErrorOccurred(String.Format("{0}: {1}", error, galaxyErr));
+                OnErrorOccurred("{0}: {1}", error, galaxyErr);
                 return false;
             }
 
@@ -302,7 +302,7 @@ namespace MelbeVik.API.Galaxy
         private void OnErrorOccurred(String error, params object[] args)
         {
             // error is a composite format string filled from args.
-            Log(eLogLevel.ERROR, String.Format("Galaxy error: {0}", String.Format(error, args)));
+            Log(eLogLevel.ERROR, "Galaxy error: {0}", String.Format(error, args));
         }
 
         private void Log(eLogLevel level, String message, params object[] args)
