@@ -91,7 +91,7 @@ namespace MelbeVik.Tests
             String marker = Guid.NewGuid().ToString("N");
 
             Parallel.For(0, 40, i => LogHelper.Write(eLogLevel.WARN, $"{{{marker}}} line {i}"));
-            LogHelper.Write(eLogLevel.Error, "{0} formatted {1}", marker, 7);
+            LogHelper.Write(eLogLevel.ERROR, "{0} formatted {1}", marker, 7);
 
             String[] lines = File.ReadAllLines(Path.Combine(TestData.Folder, "MelbeVik", "launcher.log"));
 

@@ -1,7 +1,7 @@
 namespace Shared.Helpers
 {
     /// <summary>
-    /// Info, Message and Error are aliases of INFO, USER and ERROR.
+    /// Severity of a log line; LogHelper writes its name.
     /// </summary>
     public enum eLogLevel
     {
@@ -9,9 +9,5 @@ namespace Shared.Helpers
         USER,
         WARN,
         ERROR,
-
-        Info    = INFO,
-        Message = USER,
-        Error   = ERROR,
     }
 }

@@ -40,7 +40,7 @@ namespace MelbeVik.Helpers
             }
             catch(Exception e)
             {
-                LogHelper.Write(eLogLevel.Error, "Failed game helper shutdown for reason: {0}",e.Message);
+                LogHelper.Write(eLogLevel.ERROR, "Failed game helper shutdown for reason: {0}",e.Message);
             }
             m_Processes.Clear();
         }
@@ -49,7 +49,7 @@ namespace MelbeVik.Helpers
         {
             if(m_Processes.Count > 0) 
             {
-                LogHelper.Write(eLogLevel.Info, "Ignore RunGame because already running");
+                LogHelper.Write(eLogLevel.INFO, "Ignore RunGame because already running");
                 return;
             }
             var backend = eGameRenderingBackend.Vulkan;
@@ -69,7 +69,7 @@ namespace MelbeVik.Helpers
             // Checked again because this overload is public and can be called directly.
             if (m_Processes.Count > 0)
             {
-                LogHelper.Write(eLogLevel.Info, "Ignore RunGame because already running");
+                LogHelper.Write(eLogLevel.INFO, "Ignore RunGame because already running");
                 return;
             }
 
@@ -77,11 +77,11 @@ namespace MelbeVik.Helpers
 
             // Saved first, so the chosen preferences persist even when the launch fails below.
             Main.Instance.SaveSettings();
-            LogHelper.Write(eLogLevel.Message, "Run Game \"{0}\"", Main.Instance.Preferences.PathToBG3);
+            LogHelper.Write(eLogLevel.USER, "Run Game \"{0}\"", Main.Instance.Preferences.PathToBG3);
             var pathToGameExe = FileHelper.SafeGetFullPath(Main.Instance.Preferences.PathToBG3);
             if(pathToGameExe == null)
             {
-                LogHelper.Write(eLogLevel.Error, "Failed to launch executable due to path errors \"{0}\"", Main.Instance.Preferences.PathToBG3);
+                LogHelper.Write(eLogLevel.ERROR, "Failed to launch executable due to path errors \"{0}\"", Main.Instance.Preferences.PathToBG3);
                 return;
             }
 
@@ -91,16 +91,16 @@ namespace MelbeVik.Helpers
             {
                 if (!File.Exists(pathToGameExe))
                 {
-                    LogHelper.Write(eLogLevel.Error, "No executable at \"{0}\"", pathToGameExe);
+                    LogHelper.Write(eLogLevel.ERROR, "No executable at \"{0}\"", pathToGameExe);
                     return;
                 }
             }
             catch (Exception e)
             {
-                LogHelper.Write(eLogLevel.Error, "Failed to verify executable path \"{0}\" for reason: {1}",pathToGameExe,e.Message);
+                LogHelper.Write(eLogLevel.ERROR, "Failed to verify executable path \"{0}\" for reason: {1}",pathToGameExe,e.Message);
             }
 
-            LogHelper.Write(eLogLevel.Info, "Launch executable \"{0}\" with {1}", new object[] { pathToGameExe, backend});
+            LogHelper.Write(eLogLevel.INFO, "Launch executable \"{0}\" with {1}", new object[] { pathToGameExe, backend});
             var statsArg = Main.Instance.Preferences.SendStats ? "1" : "0";
             var args = new List<string>();
             args.AddRange(additionalArgs);
@@ -149,17 +149,17 @@ namespace MelbeVik.Helpers
                 var process = Process.Start(startInfo);
                 if(process == null)
                 {
-                    LogHelper.Write(eLogLevel.Error, "Failed to launch executable for unknown reason \"{0}\"", exePath);
+                    LogHelper.Write(eLogLevel.ERROR, "Failed to launch executable for unknown reason \"{0}\"", exePath);
                     return null;
                 }
                 // A process that has exited immediately counts as a failed launch.
                 if (process.HasExited)
                 {
-                    LogHelper.Write(eLogLevel.Error, "Launched executable but it already exited \"{0}\"", exePath);
+                    LogHelper.Write(eLogLevel.ERROR, "Launched executable but it already exited \"{0}\"", exePath);
                     process.Dispose();
                     return null;
                 }
-                LogHelper.Write(eLogLevel.Message, "Launched executable \"{0}\"", exePath);
+                LogHelper.Write(eLogLevel.USER, "Launched executable \"{0}\"", exePath);
                 if (gameProcess) 
                 {
                     m_Processes.Add(process);
@@ -172,7 +172,7 @@ namespace MelbeVik.Helpers
             }
             catch(Exception e)
             {
-                LogHelper.Write(eLogLevel.Error, "Failed to launch executable \"{0}\" for reason: {1}", exePath, e.Message);
+                LogHelper.Write(eLogLevel.ERROR, "Failed to launch executable \"{0}\" for reason: {1}", exePath, e.Message);
             }
             return null;
         }
