@@ -11,7 +11,7 @@ namespace MelbeVik.Cef
         /// <summary>
         /// 1000 / 60 ≈ 16.67 ms, one pump per frame at 60 fps.
         /// </summary>
-        private const double FRAME_RATE_MS = 1000.0 / 60;
+        private const double FRAME_RATE_MS = 1000.0 / App.TARGET_FRAME_RATE;
 
         private Timer m_WorkTimer;
         private Dispatcher m_Dispatcher;

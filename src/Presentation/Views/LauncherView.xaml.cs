@@ -82,7 +82,7 @@ namespace MelbeVik.Presentation.Views
             browser.BrowserSettings.ApplicationCache = CefState.Enabled;
             browser.BrowserSettings.ImageLoading = CefState.Enabled;
             browser.BrowserSettings.LocalStorage = CefState.Enabled;
-            browser.BrowserSettings.WindowlessFrameRate = 60;
+            browser.BrowserSettings.WindowlessFrameRate = App.TARGET_FRAME_RATE;
         }
 
         private void OnBrowserFrameLoaded(object sender, FrameLoadEndEventArgs e)
