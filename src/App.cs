@@ -113,7 +113,7 @@ namespace MelbeVik
         /// </summary>
         private static Boolean IsJoinInvitation(String[] args)
         {
-            return args.Any(arg => UInt64.TryParse(arg, out UInt64 parsedValue));
+            return args.Any(arg => UInt64.TryParse(arg, out _));
         }
 
 

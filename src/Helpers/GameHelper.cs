@@ -100,7 +100,7 @@ namespace MelbeVik.Helpers
                 LogHelper.Write(eLogLevel.ERROR, "Failed to verify executable path \"{0}\" for reason: {1}",pathToGameExe,e.Message);
             }
 
-            LogHelper.Write(eLogLevel.INFO, "Launch executable \"{0}\" with {1}", new object[] { pathToGameExe, backend});
+            LogHelper.Write(eLogLevel.INFO, "Launch executable \"{0}\" with {1}", pathToGameExe, backend);
             var statsArg = Main.Instance.Preferences.SendStats ? "1" : "0";
             var args = new List<string>();
             args.AddRange(additionalArgs);
