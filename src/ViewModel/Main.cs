@@ -36,9 +36,9 @@ namespace MelbeVik.ViewModel
         {
             get
             {
-                Version gameVersion = typeof(Main).Assembly.GetName().Version;
+                Version exeVersion = typeof(Main).Assembly.GetName().Version;
 
-                return $"{gameVersion.Major}.{gameVersion.Minor}.{gameVersion.Build}.{gameVersion.Revision}";
+                return $"{exeVersion.Major}.{exeVersion.Minor}.{exeVersion.Build}.{exeVersion.Revision}";
             }
         }
 

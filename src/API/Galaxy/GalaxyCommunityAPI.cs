@@ -163,14 +163,14 @@ namespace MelbeVik.API.Galaxy
             }, "Galaxy failed to process streams");
         }
 
-        private void OnOperationalStateChanged(eOperationalState operationalstate)
+        private void OnOperationalStateChanged(eOperationalState operationalState)
         {
-            if ((operationalstate & eOperationalState.SignedIn) != 0)
+            if ((operationalState & eOperationalState.SignedIn) != 0)
             {
                 Log(eLogLevel.INFO, "Galaxy state signed in");
             }
 
-            if ((operationalstate & eOperationalState.LoggedOn) != 0)
+            if ((operationalState & eOperationalState.LoggedOn) != 0)
             {
                 Log(eLogLevel.INFO, "Galaxy state logged on");
             }
@@ -226,8 +226,8 @@ namespace MelbeVik.API.Galaxy
             {
                 // Only the operational-state listener is registered here; the auth listener is
                 // passed to each sign-in call instead.
-                IListenerRegistrar regist = GalaxyInstance.ListenerRegistrar();
-                if (regist == null)
+                IListenerRegistrar registrar = GalaxyInstance.ListenerRegistrar();
+                if (registrar == null)
                 {
                     OnErrorOccurred("Galaxy error, no registrar");
                     return false;
@@ -235,7 +235,7 @@ namespace MelbeVik.API.Galaxy
 
                 // Bind default operational state change event
                 m_OperationalStateListener = new GalaxyOperationalStateListener(new GalaxyOperationalStateChanged(OnOperationalStateChanged));
-                return InvokeWithErrorGuard(delegate { regist.Register(ListenerType.OPERATIONAL_STATE_CHANGE, m_OperationalStateListener); }, "Galaxy listener registrar error");
+                return InvokeWithErrorGuard(delegate { registrar.Register(ListenerType.OPERATIONAL_STATE_CHANGE, m_OperationalStateListener); }, "Galaxy listener registrar error");
             }, "Galaxy failed registrar");
         }
 
